@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class Comment
+{
+    public string heading;
+
+    public string comment;
+}

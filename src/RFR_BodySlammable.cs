@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class RFR_BodySlammable : MonoBehaviour {
+
+    public event System.Action BodySlammed;
+
+	public void OnSlammed()
+	{
+		if (BodySlammed != null)
+			BodySlammed();
+	}
+}
