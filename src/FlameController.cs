@@ -21,6 +21,7 @@ public class FlameController : MonoBehaviour
     void Start()
 	{
 		gameLevel = FindObjectOfType(typeof(RFR_GameLevel)) as RFR_GameLevel;
+		comboButton = gameLevel.PlayerController.GetComponent<RFR_ComboButton>();
 
 		comboButton.GotWillpower += OnGotWillPower;
 		comboButton.GotBodySlamPower += OnGotGreed;

@@ -23,17 +23,15 @@ public class PlayerSound : MonoBehaviour
 
         // Each handler is added with +=, so several listeners can share a state's enter slot. The
         // state enum value is used as the array index.
-        _playerController.enterStateMethods[(int)RFR_PlayerController.state.moving] += MovingStateEnter;
+        _playerController.enterStateMethods[(int)RFR_PlayerController.state.running] += MovingStateEnter;
         _playerController.enterStateMethods[(int)RFR_PlayerController.state.rolling] += RollingEnter;
         _playerController.enterStateMethods[(int)RFR_PlayerController.state.charging] += ChargingEnter;
         _playerController.enterStateMethods[(int)RFR_PlayerController.state.fallingOver] += FallingOverEnter;
         _playerController.enterStateMethods[(int)RFR_PlayerController.state.beingDraggedOff] += BeingDraggedOffEnter;
-        // The winded state reuses the moving sound.
-        _playerController.enterStateMethods[(int)RFR_PlayerController.state.winded] += MovingStateEnter;
         _playerController.enterStateMethods[(int)RFR_PlayerController.state.panting] += PantingEnter;
         _playerController.enterStateMethods[(int)RFR_PlayerController.state.stumbling] += StumblingEnter;
         _playerController.enterStateMethods[(int)RFR_PlayerController.state.bodyslam] += BodySlamEnter;
-        _playerController.enterStateMethods[(int)RFR_PlayerController.state.barging] += SmashingEnter;
+        _playerController.enterStateMethods[(int)RFR_PlayerController.state.smashing] += SmashingEnter;
         _playerController.enterStateMethods[(int)RFR_PlayerController.state.beingShoved] += BeingShovedEnter;
 
 

@@ -198,6 +198,7 @@ public class RFR_ComboButton : MonoBehaviour
     /// </summary>
     public void ClearCombo()
     {
+        isActive = false;
         foreach (ComboBox box in comboBoxes)
         {
             box.contents = ComboContents.empty;

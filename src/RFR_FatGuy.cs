@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using RadicalUnityTools;
 
 public class RFR_FatGuy : MonoBehaviour
 {	

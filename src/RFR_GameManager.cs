@@ -141,13 +141,11 @@ public class RFR_GameManager : MonoBehaviour
 	public int CurrentChapter (int levelID)
 	{
 		int chapterNum = 0;
-		// These chapter boundaries, at 14 and 26, differ from the 12-level blocks used in
-		// IsCurrentChapterComplete.
-		if (levelID < 14)
+		if (levelID < 12)
 		{
 			chapterNum = 0;
 		}
-		else if(levelID < 26) 
+		else if(levelID < 24) 
 		{
 			chapterNum = 1;
 		}

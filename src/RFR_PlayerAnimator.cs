@@ -57,8 +57,8 @@ public class RFR_PlayerAnimator : MonoBehaviour
 		// enter and exit methods run on transitions.
 		_playerController.stateMethods[(int)RFR_PlayerController.state.waiting] += Waiting;
 
-		_playerController.enterStateMethods[(int)RFR_PlayerController.state.moving] += MovingStateEnter;
-		_playerController.stateMethods[(int)RFR_PlayerController.state.moving] += MovingState;
+		_playerController.enterStateMethods[(int)RFR_PlayerController.state.running] += MovingStateEnter;
+		_playerController.stateMethods[(int)RFR_PlayerController.state.running] += MovingState;
 
 		_playerController.enterStateMethods[(int)RFR_PlayerController.state.rolling] += RollingEnter;
 		_playerController.stateMethods[(int)RFR_PlayerController.state.rolling] += Rolling;
@@ -80,13 +80,10 @@ public class RFR_PlayerAnimator : MonoBehaviour
 		_playerController.stateMethods[(int)RFR_PlayerController.state.gettingUp] += GettingUp;
 		_playerController.exitStateMethods[(int)RFR_PlayerController.state.gettingUp] += GettingUpExit;
 
-		_playerController.enterStateMethods[(int)RFR_PlayerController.state.winded] += MovingStateEnter;
-		_playerController.stateMethods[(int)RFR_PlayerController.state.winded] += MovingState;
-
 		_playerController.enterStateMethods[(int)RFR_PlayerController.state.panting] += PantingEnter;
 		_playerController.stateMethods[(int)RFR_PlayerController.state.panting] += Panting;
 
-		_playerController.stateMethods[(int)RFR_PlayerController.state.cutscene1] += Cutscene;
+		_playerController.stateMethods[(int)RFR_PlayerController.state.cutscene] += Cutscene;
 
 		_playerController.enterStateMethods[(int)RFR_PlayerController.state.stumbling] += StumblingEnter;
 		_playerController.stateMethods[(int)RFR_PlayerController.state.stumbling] += Stumbling;
@@ -96,10 +93,10 @@ public class RFR_PlayerAnimator : MonoBehaviour
 		_playerController.stateMethods[(int)RFR_PlayerController.state.bodyslam] += BodySlam;
 		_playerController.exitStateMethods[(int)RFR_PlayerController.state.bodyslam] += BodySlamExit;
 
-		_playerController.enterStateMethods[(int)RFR_PlayerController.state.barging] += SmashingEnter;
-		// Smashing is added to barging's enter list, not its per-frame list.
-		_playerController.enterStateMethods[(int)RFR_PlayerController.state.barging] += Smashing;
-		_playerController.exitStateMethods[(int)RFR_PlayerController.state.barging] += SmashingExit;
+		_playerController.enterStateMethods[(int)RFR_PlayerController.state.smashing] += SmashingEnter;
+		// Smashing is added to the smashing state's enter list, not its per-frame list.
+		_playerController.enterStateMethods[(int)RFR_PlayerController.state.smashing] += Smashing;
+		_playerController.exitStateMethods[(int)RFR_PlayerController.state.smashing] += SmashingExit;
 
 		_playerController.enterStateMethods[(int)RFR_PlayerController.state.beingShoved] += BeingShovedEnter;
 		

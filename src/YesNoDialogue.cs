@@ -1,4 +1,3 @@
-using API.Common;
 using System;
 using System.Collections;
 using UnityEngine;

@@ -959,6 +959,7 @@ public class RFR_FrontEnd : MonoBehaviour {
 
     void OnMutePressed(UIToggleButton sender, bool selected)
     {
+        RFR_GameManager.Instance.gameSaveData.isSoundFXMute = selected;
         if (selected == true)
         {
             SoundFX.Mute();
@@ -972,6 +973,7 @@ public class RFR_FrontEnd : MonoBehaviour {
 
     void OnMuteMusicPressed(UIToggleButton sender, bool selected)
     {
+        RFR_GameManager.Instance.gameSaveData.isMusicMute = selected;
         if (selected == true)
         {
             Music.Mute();

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ComboContents
+{
+	empty,
+	angel,
+	devil
+}

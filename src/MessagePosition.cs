@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum MessagePosition
+{
+	atLeftEdge,
+	roomForButton,
+	centred
+}
