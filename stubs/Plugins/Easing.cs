@@ -1,0 +1,34 @@
+// Replacement for the Easing plug-in (outside code that is not here): written from its callers in src/.
+using System;
+
+namespace Easing
+{
+	/// <summary>Curves from 0 to 1 over t in 0..1.</summary>
+	public static class Linear
+	{
+		public static float easeIn(float t) { return t; }
+	}
+
+	public static class Circular
+	{
+		public static float easeIn(float t)
+		{
+			return 1f - MathF.Sqrt(1f - t * t);
+		}
+
+		public static float easeOut(float t)
+		{
+			t -= 1f;
+			return MathF.Sqrt(1f - t * t);
+		}
+
+		public static float easeInOut(float t)
+		{
+			t *= 2f;
+			if (t < 1f)
+				return 0.5f * (1f - MathF.Sqrt(1f - t * t));
+			t -= 2f;
+			return 0.5f * (MathF.Sqrt(1f - t * t) + 1f);
+		}
+	}
+}
