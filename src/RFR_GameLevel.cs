@@ -129,6 +129,12 @@ public class RFR_GameLevel : MonoBehaviour
         RFR_Messager.FireEventPanic();
         RFR_Messager.FireEventGameStarted();
 
+        // The stopwatch times the run: it stops green at the summary and turns red when the tiger strikes.
+        RFR_StopWatch stopWatch = RFR_StopWatch.Create();
+        stopWatch.Go();
+        LevelSummary.LevelSummaryStarted += stopWatch.Stop;
+        RFR_Messager.EventKnockedByTiger += stopWatch.Die;
+
         // Music starts silent and fades up to its inspector volume over half a second.
         if (levelMusic != null)
         {
