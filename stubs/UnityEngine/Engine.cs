@@ -90,6 +90,8 @@ namespace UnityEngine
 
 		public static void RegisterScene(int index, string name, Action build) { scenes[index] = new KeyValuePair<string, Action>(name, build); }
 
+		internal static string SceneName(int index) { return scenes.ContainsKey(index) ? scenes[index].Key : null; }
+
 		internal static int SceneIndex(string name)
 		{
 			foreach (var s in scenes)
@@ -161,7 +163,7 @@ namespace UnityEngine
 					}
 			}
 			SendToStarted("Update");
-			RunCoroutines(false);
+			RunCoroutines();
 			foreach (Invocation inv in invokes.ToArray())
 				if (inv.at <= time + 1e-5)
 				{
@@ -184,7 +186,6 @@ namespace UnityEngine
 			}
 			Physics.CollisionStay();
 			Renderer.UpdateVisibility();
-			RunCoroutines(true);
 
 			foreach (var d in destroyQueue.ToArray())
 				if (d.Value <= time + 1e-5)
@@ -319,7 +320,7 @@ namespace UnityEngine
 			c.wait = y;
 		}
 
-		static void RunCoroutines(bool endOfFrame)
+		static void RunCoroutines()
 		{
 			foreach (Coroutine c in coroutines.ToArray())
 			{
@@ -329,9 +330,7 @@ namespace UnityEngine
 					continue;
 				}
 				bool ready;
-				if (endOfFrame)
-					ready = c.wait is WaitForEndOfFrame;
-				else if (c.lastFrame == frameCount || c.wait is WaitForEndOfFrame)
+				if (c.lastFrame == frameCount)
 					ready = false;
 				else if (c.wait is WaitForSeconds)
 					ready = time >= c.resumeAt - 1e-5;

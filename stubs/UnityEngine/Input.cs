@@ -71,7 +71,13 @@ namespace UnityEngine
 		public static bool isPlaying { get { return true; } }
 
 		// Loads at the end of the current frame.
-		public static void LoadLevel(int index) { Engine.pendingLoad = index; }
+		public static void LoadLevel(int index)
+		{
+			if (Engine.SceneName(index) == null)
+				Debug.LogError("Level " + index + " couldn't be loaded");
+			else
+				Engine.pendingLoad = index;
+		}
 		public static void LoadLevel(string name)
 		{
 			int index = Engine.SceneIndex(name);

@@ -70,8 +70,8 @@ namespace UnityEngine
 		// Moves, then reports trigger entries and contacts; the ground below holds it up.
 		public CollisionFlags Move(Vector3 motion)
 		{
+			Vector3 start = transform.position;
 			transform.position += motion;
-			velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
 			isGrounded = false;
 			CollisionFlags flags = CollisionFlags.None;
 			float bottomBefore = bounds.min.y - motion.y;
@@ -86,8 +86,12 @@ namespace UnityEngine
 					if (!mine.enabled || Physics.Ignored(mine, other))
 						continue;
 					Bounds mb = mine.bounds, ob = other.bounds;
+					// Colliders carried by the controller meet triggers only when the other side is a body.
 					if (mine.isTrigger || other.isTrigger)
-						Physics.Trigger(mine, other, mb.Intersects(ob));
+					{
+						if (mine == this || other.attachedRigidbody != null || other is CharacterController)
+							Physics.Trigger(mine, other, mb.Intersects(ob));
+					}
 					else if (mine == this)
 					{
 						bool overHorizontally = ob.min.x <= mb.max.x && ob.max.x >= mb.min.x && ob.min.z <= mb.max.z && ob.max.z >= mb.min.z;
@@ -110,10 +114,11 @@ namespace UnityEngine
 							continue;
 						Vector3 c = mb.center;
 						Vector3 point = new Vector3(Mathf.Clamp(c.x, ob.min.x, ob.max.x), Mathf.Clamp(c.y, ob.min.y, ob.max.y), Mathf.Clamp(c.z, ob.min.z, ob.max.z));
-						hits.Add(new ControllerColliderHit { controller = this, collider = other, point = point, normal = normal, moveDirection = motion.normalized, moveLength = motion.magnitude });
+						hits.Add(new ControllerColliderHit { controller = this, collider = other, point = point, normal = normal, moveDirection = motion.normalized });
 					}
 				}
 			}
+			velocity = Time.deltaTime > 0 ? (transform.position - start) / Time.deltaTime : Vector3.zero;
 			foreach (ControllerColliderHit hit in hits)
 				if (!destroyed)
 					gameObject.SendMessage("OnControllerColliderHit", hit, SendMessageOptions.DontRequireReceiver);
@@ -177,7 +182,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-		public Vector3 relativeVelocity { get; internal set; }
 	}
 
 	public class ControllerColliderHit
@@ -190,7 +194,6 @@ namespace UnityEngine
 		public Vector3 point { get; internal set; }
 		public Vector3 normal { get; internal set; }
 		public Vector3 moveDirection { get; internal set; }
-		public float moveLength { get; internal set; }
 	}
 
 	public struct LayerMask
@@ -253,9 +256,10 @@ namespace UnityEngine
 			if (!touching)
 			{
 				triggerPairs.Remove((a, b));
+				triggerPairs.Remove((b, a));
 				return;
 			}
-			if (!triggerPairs.Add((a, b)))
+			if (triggerPairs.Contains((b, a)) || !triggerPairs.Add((a, b)))
 				return;
 			a.gameObject.SendMessage("OnTriggerEnter", b, SendMessageOptions.DontRequireReceiver);
 			if (!b.destroyed)

@@ -42,13 +42,6 @@ namespace UnityEngine
 			return new Ray(transform.position + dir * nearClipPlane, dir);
 		}
 
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			float t = TanHalf;
-			Vector3 local = new Vector3((2 * position.x - 1) * t * aspect, (2 * position.y - 1) * t, 1) * position.z;
-			return transform.position + transform.rotation * local;
-		}
-
 		internal bool Sees(Vector3 p)
 		{
 			Vector3 s = WorldToScreenPoint(p);
@@ -62,8 +55,6 @@ namespace UnityEngine
 		public bool isVisible { get; private set; }
 		public Material sharedMaterial { get; set; }
 		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
-		public bool castShadows { get; set; } = true;
-		public bool receiveShadows { get; set; } = true;
 
 		// Its object's collider bounds, else the transform's position with its lossy scale.
 		public Bounds bounds
@@ -142,12 +133,13 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool enableEmission { get; set; } = true;
+		public bool playOnAwake = true;
 		public bool isPlaying { get; private set; }
-		public int emitted { get; private set; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Emit(int count) { emitted += count; }
-		public void Clear() { emitted = 0; }
-		internal override void Cloned() { isPlaying = false; emitted = 0; }
+		public void Emit(int count) { }
+		public void Clear() { }
+		internal override void OnAwake() { if (playOnAwake) Play(); }
+		internal override void Cloned() { isPlaying = false; }
 	}
 }
