@@ -184,5 +184,11 @@ public static class Host
 				output.WriteLine("text \"" + text.text + "\" " + Mathf.RoundToInt(text.screenPosition.x) + " " + Mathf.RoundToInt(text.screenPosition.y));
 			}
 		}
+		// Full-screen pictures, such as the tutorial and the roar, are GUITextures.
+		foreach (GUITexture picture in UnityEngine.Object.FindObjectsOfType(typeof(GUITexture)))
+		{
+			if (picture.enabled)
+				output.WriteLine("picture " + picture.name);
+		}
 	}
 }
