@@ -179,7 +179,7 @@ public class QualitySelector : MonoBehaviour
 	{
 		if(selected)
 		{
-			_frontEnd.yesOrNoDialogue.AskQuestion(qualityDisclaimer,ToggleOnEffects,null);
+			_frontEnd.yesOrNoDialogue.AskQuestion(qualityDisclaimer,ToggleOnEffects,ToggleOffEffects);
 		}
 		else
 		{
