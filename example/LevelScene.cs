@@ -593,7 +593,7 @@ public static class LevelScene
 		script.isRollingEnabled = true;
 		script.shadowCachePrefab = ShadowCachePrefab();
 		script.loseSummaryPrefab = LoseSummaryPrefab();
-		script.messageBoxPrefab = MessageBoxPrefab();
+		script.messageBoxPrefab = Scenes.MessageBoxTemplate();
 		script.levelSummaryPrefab = LevelSummaryPrefab();
 		script.pauseMenuPrefab = PauseMenuPrefab();
 		script.queueMessagerPrefab = QueueMessagerPrefab();
@@ -725,23 +725,6 @@ public static class LevelScene
 		script.bertLostWeightMessages = new string[] { "Bert burnt off more than he ate.", "Bert is a little lighter." };
 		script.bertGainedWeightMessages = new string[] { "Bert ate more than he burnt off.", "Bert is a little heavier." };
 		return summary;
-	}
-
-	static GameObject MessageBoxPrefab()
-	{
-		GameObject box = Engine.CreateTemplate("Message Box Manager");
-		RFR_MessageBoxManager script = box.AddComponent<RFR_MessageBoxManager>();
-		script.messageBoxTexture = "MessageBox.png";
-		script.messageBoxYPos = 0.2f;
-		script.messageBoxXSize = 0.8f;
-		script.messageBoxYSize = 0.2f;
-		script.messageTextXPos = 0.2f;
-		script.messageTextXPosLeftEdge = 0.12f;
-		script.messageTextWrapWidth = 0.6f;
-		script.messageTextWrapWidthAtEdge = 0.75f;
-		script.lineHeight = 30;
-		script.textYOffset = 0;
-		return box;
 	}
 
 	static GameObject PauseMenuPrefab()
