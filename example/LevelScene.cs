@@ -362,7 +362,10 @@ public static class LevelScene
 		script.eatingParticle = Particles("Crumbs", food, Vector3.zero);
 		script.eatingSound = Audio(Obj("Eating Sound", food, Vector3.zero), "Bert_Eating", 1.5f, 1);
 
-		food.AddComponent<RFR_FoodSprite>().foodIcon = "FoodIcon_" + name + ".png";
+		// The food icon's own trigger lies ahead of the food, so the icon shows the food coming.
+		GameObject icon = Obj("Food Icon", food, Vector3.zero);
+		Box(icon, new Vector3(35, 0, 0), new Vector3(30, 4, 30), true);
+		icon.AddComponent<RFR_FoodSprite>().foodIcon = "FoodIcon_" + name + ".png";
 	}
 
 	static void OldLady(Vector3 position)
