@@ -35,7 +35,6 @@ namespace UnityEngine
 
 		internal class Invocation { public MonoBehaviour owner; public string name; public double at; }
 
-		public static IEnumerable<GameObject> sceneObjects { get { return objects.Where(g => !g.destroyed && !g.IsTemplate).ToArray(); } }
 
 		public static void Reset()
 		{

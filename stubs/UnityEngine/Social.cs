@@ -35,8 +35,6 @@ namespace UnityEngine
 
 		// Every score reported, in order.
 		public static readonly List<(long score, string board)> reportedScores = new List<(long score, string board)>();
-		// How many times the leaderboard view was asked for.
-		public static int leaderboardShown;
 
 		public static ILocalUser localUser { get { return user; } }
 
@@ -46,13 +44,12 @@ namespace UnityEngine
 			callback?.Invoke(user.authenticated);
 		}
 
-		public static void ShowLeaderboardUI() { leaderboardShown++; }
+		public static void ShowLeaderboardUI() { }
 
 		internal static void Clear()
 		{
 			user.authenticated = false;
 			reportedScores.Clear();
-			leaderboardShown = 0;
 		}
 	}
 }
