@@ -52,9 +52,11 @@ public static class SoundFX
 		}
 	}
 
-	//Each source rises from silence to the volume it has now
+	//Each source rises from silence to the volume it has now. Every scene fades in here, so its
+	//new UI source takes the saved mute too.
 	public static void FadeAllUp(MonoBehaviour host, float seconds)
 	{
+		UI.instance.audio.mute = RFR_GameManager.Instance.gameSaveData.isSoundFXMute;
 		foreach (AudioSource source in sources)
 		{
 			if (source)
