@@ -24,6 +24,7 @@ public class RFR_GameLevel : MonoBehaviour
     private Cutscene _cutscene;
     private CameraShakerController _cameraShaker;
     private bool isTurboMode;
+    private RFR_StopWatch _stopWatch;
 
     public bool isBargingEnabled = true;
     public bool isRollingEnabled = true;
@@ -130,10 +131,10 @@ public class RFR_GameLevel : MonoBehaviour
         RFR_Messager.FireEventGameStarted();
 
         // The stopwatch times the run: it stops green at the summary and turns red when the tiger strikes.
-        RFR_StopWatch stopWatch = RFR_StopWatch.Create();
-        stopWatch.Go();
-        LevelSummary.LevelSummaryStarted += stopWatch.Stop;
-        RFR_Messager.EventKnockedByTiger += stopWatch.Die;
+        _stopWatch = RFR_StopWatch.Create();
+        _stopWatch.Go();
+        LevelSummary.LevelSummaryStarted += _stopWatch.Stop;
+        RFR_Messager.EventKnockedByTiger += _stopWatch.Die;
 
         // Music starts silent and fades up to its inspector volume over half a second.
         if (levelMusic != null)
@@ -171,6 +172,9 @@ public class RFR_GameLevel : MonoBehaviour
     private void OnDestroy()
     {
         Music.DeregisterMusic(this.levelMusic);
+        // Compared as a plain reference, since the stopwatch may already be destroyed with the scene.
+        if ((object) _stopWatch != null)
+            RFR_Messager.EventKnockedByTiger -= _stopWatch.Die;
         instance = null;
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -177,6 +178,9 @@ public class JobTests : World
 		Engine.SendApplicationPause(true);
 		GameSaveData saved = SaveLoadData.Load();
 		Assert.True(saved.isEasyModeOn && saved.isSoundFXMute && saved.isMusicMute);
+		Host.Setup(saveDir);
+		MainMenu();
+		Assert.True(UI.instance.audio.mute);                    // the new scene's clicks stay muted
 	}
 
 	[Fact]
@@ -491,7 +495,10 @@ public class JobTests : World
 		Do("press Button_Retry.png", "wait 2");
 		Assert.Equal(3, Application.loadedLevel);
 		Assert.NotSame(tiger, RFR_GameLevel.instance.Tiger);
+		Delegate knocked = (Delegate)typeof(RFR_Messager).GetField("EventKnockedByTiger", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		Assert.DoesNotContain(knocked.GetInvocationList(), d => d.Target is RFR_StopWatch && !(RFR_StopWatch)d.Target);
 		WaitForTiger();
+		Assert.Equal(Color.red, StopwatchText().color);
 		Do("wait 6", "press Button_Menu.png", "wait 2");
 		Assert.Equal("FrontEnd", Application.loadedLevelName);
 	}
