@@ -9,7 +9,9 @@ public static class GamePauser
     {
         _gamePaused = true;
 		// Fixed step is saved so unpausing restores it; physics stops updating while it is zero.
-		_fixedDeltaTime = Time.fixedDeltaTime;
+		// A second pause finds it zero and keeps the step saved by the first.
+		if (Time.fixedDeltaTime > 0.0f)
+			_fixedDeltaTime = Time.fixedDeltaTime;
         Time.timeScale = 0.0f;
 		Time.fixedDeltaTime = 0.0f;
     }

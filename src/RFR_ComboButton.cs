@@ -128,8 +128,6 @@ public class RFR_ComboButton : MonoBehaviour
             }
             comboBoxes[0].contents = ComboContents.devil;
 
-            RefreshBoxes();
-
             // if we had a power on, invoke the event
             if (!sameContents && isActive)
             {
@@ -137,6 +135,8 @@ public class RFR_ComboButton : MonoBehaviour
                 if (LostCombo != null)
                     LostCombo();
             }
+
+            RefreshBoxes();
 
             // send the event
             if (sameContents && !isActive)
@@ -171,8 +171,6 @@ public class RFR_ComboButton : MonoBehaviour
             }
             comboBoxes[0].contents = ComboContents.angel;
 
-            RefreshBoxes();
-
             // if we had a power on, invoke the event
             if (!sameContents && isActive)
             {
@@ -180,6 +178,8 @@ public class RFR_ComboButton : MonoBehaviour
                 if (LostCombo != null)
                     LostCombo();
             }
+
+            RefreshBoxes();
 
             // send the event
             if (sameContents && !isActive)
@@ -236,12 +236,12 @@ public class RFR_ComboButton : MonoBehaviour
                     case ComboContents.angel:
                         box.comboForeground.setSpriteImage(comboAngel);
                         box.comboForeground.hidden = false;
-                        box.comboGlow.hidden = true;
+                        box.comboGlow.hidden = !isActive;
                         break;
                     case ComboContents.devil:
                         box.comboForeground.setSpriteImage(comboDevil);
                         box.comboForeground.hidden = false;
-                        box.comboGlow.hidden = true;
+                        box.comboGlow.hidden = !isActive;
                         break;
                 }
             }

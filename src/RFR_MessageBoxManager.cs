@@ -31,6 +31,7 @@ public class RFR_MessageBoxManager : MonoBehaviour
     private static RFR_MessageBoxManager instance;
     public static RFR_MessageBoxManager Instance { get { return instance; } }
     private bool _isBusy;
+    private Coroutine _showMessageCo;
 
     // line positions
     private float _lineTopY;
@@ -83,7 +84,9 @@ public class RFR_MessageBoxManager : MonoBehaviour
 
         _isHighPriority = false;
 
-        StartCoroutine(ShowMessageCoroutine(message, length));
+        // An earlier timed message's wait may still run after an early clear; it must not clear this one.
+        StopCoroutine(_showMessageCo);
+        _showMessageCo = StartCoroutine(ShowMessageCoroutine(message, length));
     }
 
     private IEnumerator ShowMessageCoroutine(string message, float length)
@@ -105,7 +108,7 @@ public class RFR_MessageBoxManager : MonoBehaviour
         // clear the message only if not priority message
         if (!_isHighPriority)
         {
-            StartCoroutine(ClearMessageCo());
+            StartCoroutine("ClearMessageCo");
         }
 
     }
@@ -196,8 +199,7 @@ public class RFR_MessageBoxManager : MonoBehaviour
 
     IEnumerator DrawMessageCo(bool hasHeading)
     {
-        // StopCoroutine by name only stops a ClearMessageCo started by name through ClearMessage,
-        // not the one started by reference in ShowMessageCoroutine.
+        // ClearMessageCo is always started by name, so this stops any clear fade still running.
         StopCoroutine("ClearMessageCo");
         _isBusy = true;
         gameMessageBox.hidden = false;

@@ -259,7 +259,7 @@ public class RFR_PlayerController : MonoBehaviour
 			Debug.LogError("No Tiger in scene.  This is going to be a very easy level.");
 		}
 		
-		_attachTransform = _tiger.transform.Find ("r_attach");
+		_attachTransform = (_tiger == null) ? null : _tiger.transform.Find ("r_attach");
 
 		if (_attachTransform == null)
 		{

@@ -70,12 +70,13 @@ public class UIChapterTurboButton
             if (levelDatas[i].isCompletedInTurboMode)
                 numberOfTurbos++;
 
-            if (levelDatas[i].medal == Medal.none)
+            // A level is locked for turbo until it has earned a medal.
+            if (levelDatas[i].medal >= Medal.none)
                 numLocked++;
         }
 
         // Determine if we're locked or not
-        locked = (numLocked > 0) ? false : true;
+        locked = (numLocked < maxNumberOfTurbos) ? false : true;
 
         // Store fade time
         fadeTime = uiLevelSelect.fadeTime;

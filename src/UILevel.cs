@@ -56,7 +56,7 @@ public class UILevel
 		// Create the level select buttons
 
 		// Calculate the number of rows
-		int numberOfRows = Mathf.RoundToInt(numberOfLevels/numberOfColumns);
+		int numberOfRows = Mathf.CeilToInt((float)numberOfLevels/numberOfColumns);
 		
 		int counter = 0;
 		
@@ -65,7 +65,7 @@ public class UILevel
 		{
 			for (int j = 0; j < numberOfColumns; j++)
 			{
-				if (counter <= numberOfLevels)
+				if (counter < numberOfLevels)
 				{
 					// Columns are spaced evenly across the screen. At 1024 wide with 4 columns,
 					// 1024/5 = 204, giving 204, 408, 612 and 816. Mathfx.Lerp then moves each

@@ -53,7 +53,7 @@ public class UILevelTurboButton
 		
 		// Get the lightning bolt (-1 locked) (0 not got star) (other number earned > 0)
 		isCompleted = RFR_GameManager.Instance.gameSaveData.levelDatas[globalId].isCompletedInTurboMode;
-		isLocked = (RFR_GameManager.Instance.gameSaveData.levelDatas[globalId].medal == Medal.none) ? false : true;
+		isLocked = (RFR_GameManager.Instance.gameSaveData.levelDatas[globalId].medal < Medal.none) ? false : true;
 		
 		// Create the ui button
 		uiButton = UIButton.create(UIToolkitManager.instance.uiToolKitBackground, uiLevelSelect.smallButtonTexture, uiLevelSelect.smallButtonPressedTexture, 0, 0);

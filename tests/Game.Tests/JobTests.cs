@@ -284,12 +284,19 @@ public class JobTests : World
 		Assert.Equal(3, Application.loadedLevel);
 		Assert.False(RFR_GameManager.Instance.IsTurbo);
 
+		// Turbo opens the levels already won; the one not yet won stays locked.
 		Host.Setup(saveDir);
 		MainMenu();
 		Do("press Button_Play.png", "wait 1", "press ChapterButtonTurbo.png", "wait 1");
+		string turbo = Look();
+		Assert.Contains("sprite Lightning_None.png 408 538", turbo);
+		Assert.Contains("sprite LevelLockedSmall.png 612 538", turbo);
 		Tap(612, 538);
 		Do("wait 1.5");
-		Assert.Equal(4, Application.loadedLevel);
+		Assert.Equal(1, Application.loadedLevel);
+		Tap(408, 538);
+		Do("wait 1.5");
+		Assert.Equal(3, Application.loadedLevel);
 		Assert.True(RFR_GameManager.Instance.IsTurbo);
 		Assert.Equal(1.425f, RFR_GameLevel.instance.Tiger.TurboSpeedMultiplier);
 	}
@@ -467,16 +474,16 @@ public class JobTests : World
 	[Fact]
 	public void Job15_TurboFinish()
 	{
-		StartLevel(2, true, data => { data.levelDatas[0].isCompletedInTurboMode = true; data.levelDatas[1].isCompletedInTurboMode = true; });
+		StartLevel(2, true, data => { data.levelDatas[0].isCompletedInTurboMode = true; data.levelDatas[1].isCompletedInTurboMode = true; data.levelDatas[2].medal = Medal.bronze; });
 		MashToFinish();
 		string summary = Look();
 		Assert.Contains("Medal_Lightning.png", summary);
 		Assert.Contains("New comic unlocked!", summary);
 		Assert.True(SaveLoadData.Load().levelDatas[2].isCompletedInTurboMode);
-		Assert.Equal(Medal.none, SaveLoadData.Load().levelDatas[2].medal);    // turbo keeps the medal
+		Assert.Equal(Medal.bronze, SaveLoadData.Load().levelDatas[2].medal);  // turbo keeps the medal
 
 		Host.Setup(saveDir);
-		StartLevel(2, true);
+		StartLevel(2, true, data => data.levelDatas[2].medal = Medal.bronze);
 		Assert.Contains("Collect 2 more lightning strikes", MashToFinish());
 	}
 
@@ -550,6 +557,14 @@ public class JobTests : World
 			Mash(0.5f, PastFood);
 		Do("swipe right", "wait 1");                             // barging into nothing: a tip
 		Assert.Contains("If Bert barges without hitting anything, he trips over.", Look());
+
+		// A message drawn while the tip fades out stays up.
+		Do("wait 0.5");
+		for (int i = 0; i < 50 && Sprite("MessageBox.png").color.a == 1; i++)
+			Do("wait 0.1");
+		RFR_MessageBoxManager.Instance.DrawMessage("Caught!", MessagePosition.atLeftEdge);
+		Do("wait 1");
+		Assert.Contains("text \"Caught!\"", Look());
 	}
 
 	[Fact]

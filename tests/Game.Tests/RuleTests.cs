@@ -332,6 +332,23 @@ public class ChapterRules : World
 		Assert.False(manager.IsCurrentChapterComplete(11));
 		Assert.False(manager.IsCurrentChapterComplete(24));
 	}
+
+	// A chapter's turbo button opens once one of its levels has a medal.
+	[Fact]
+	public void AWonChapterOpensItsTurboButton()
+	{
+		GameSaveData save = new GameSaveData();
+		for (int i = 0; i < 12; i++)
+			save.levelDatas[i].medal = Medal.gold;
+		save.levelDatas[12].medal = Medal.none;
+		SaveLoadData.Save(save);
+		Boot();
+		Do("wait 1", "tap 512 384", "wait 1", "press Button_Play.png", "wait 1");
+
+		string look = Look();
+		Assert.Contains("sprite ChapterButtonTurbo.png 256 261", look);
+		Assert.DoesNotContain("sprite ChapterButtonTurbo.png 512 261", look);
+	}
 }
 
 public class ComboRules : World
@@ -354,6 +371,7 @@ public class ComboRules : World
 		Assert.True(combo.isActive);
 		Assert.Equal(ComboType.will, combo.currentComboType);
 		Assert.Equal(1, willpower);
+		Assert.All(combo.comboBoxes, box => Assert.False(box.comboGlow.hidden));   // a fourth keeps the glow
 
 		combo.AddFoodCombo();
 		Assert.False(combo.isActive);
@@ -503,6 +521,25 @@ public class FrontEndRules : World
 
 		Do("press Button_Back.png", "wait 1");
 		Assert.True(Rules.Shows(Look(), "Button_Play.png"));
+	}
+
+	// Ten levels in four columns take three rows, the last one half full.
+	[Fact]
+	public void AChapterLaysOutLevelsThatDoNotFillTheLastRow()
+	{
+		GameSaveData save = new GameSaveData();
+		save.levelDatas[0].medal = Medal.none;
+		SaveLoadData.Save(save);
+		Boot();
+		while (Application.loadedLevel != 1)
+			Engine.Step();
+		RFR_FrontEnd frontEnd = (RFR_FrontEnd)UnityEngine.Object.FindObjectOfType(typeof(RFR_FrontEnd));
+		frontEnd.uiLevelSelect.uiChapters[0].uiLevel.numberOfLevels = 10;
+		Do("wait 1", "tap 512 384", "wait 1", "press Button_Play.png", "wait 1", "press ChapterButton.png", "wait 1");
+
+		string look = Look();
+		Assert.Equal(10, look.Split('\n').Count(line => line.StartsWith("sprite LevelSelectButtonSmall.png ")));
+		Assert.Empty(Engine.exceptions);
 	}
 }
 
