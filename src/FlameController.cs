@@ -126,6 +126,7 @@ public class FlameController : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		gameLevel.LevelSummary.LevelSummaryStarted -= OnLostCombo;
+		gameLevel.LevelSummary.LevelSummaryStarted -= OnLevelOver;
+		RFR_Messager.EventKnockedByTiger -= OnLevelOver;
 	}
 }

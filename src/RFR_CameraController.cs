@@ -202,4 +202,10 @@ public class RFR_CameraController : MonoBehaviour
             enterStateMethods[(int) currentState]();
         }
     }
+
+    private void OnDestroy()
+    {
+        RFR_Messager.EventGameStarted -= OnStarted;
+        RFR_Messager.EventKnockedByTiger -= OnKnockedByTiger;
+    }
 }

@@ -67,6 +67,11 @@ public class RFR_Crowd : MonoBehaviour
 		_navigationDirection = _transform.rotation*Vector3.forward;
     }
 
+    void OnDestroy()
+    {
+		RFR_Messager.EventGameStarted -= OnGameStarted;
+    }
+
     void Waiting()
     {	
 		GetNavigation();

@@ -69,7 +69,7 @@ public class RFR_FatGuyAnimator : MonoBehaviour
 		else if(_speed >= walkSpeed && _speed < jogSpeed)
 		{
 			ProportionBlend(walkAnim.name, jogAnim.name, _speed, walkSpeed, jogSpeed);
-			_animation[runAnim.name].speed = 1f;
+			_animation[walkAnim.name].speed = 1f;
 		}
 		else if(_speed >= jogSpeed && _speed < runSpeed)
 		{

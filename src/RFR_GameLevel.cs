@@ -172,6 +172,7 @@ public class RFR_GameLevel : MonoBehaviour
     private void OnDestroy()
     {
         Music.DeregisterMusic(this.levelMusic);
+        RFR_Messager.EventKnockedByTiger -= TurnOffMusic;
         // Compared as a plain reference, since the stopwatch may already be destroyed with the scene.
         if ((object) _stopWatch != null)
             RFR_Messager.EventKnockedByTiger -= _stopWatch.Die;

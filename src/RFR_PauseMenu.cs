@@ -235,6 +235,12 @@ public class RFR_PauseMenu : MonoBehaviour
             _mainMenuButton.destroy();
         if (_muteButton != null)
             _muteButton.destroy();
+        if (_restartButton != null)
+            _restartButton.destroy();
+        if (_musicMuteButton != null)
+            _musicMuteButton.destroy();
+        if (_pausedSprite != null)
+            _pausedSprite.destroy();
 
         RFR_Messager.EventGameStarted -= Show;
         RFR_Messager.EventKnockedByTiger -= Hide;

@@ -75,7 +75,7 @@ public class RFR_Tiger : MonoBehaviour {
 
 		stateMethods[(int)state.chasing] += Chasing;
 
-		enterStateMethods[(int)state.pouncing] += Pouncing;
+		enterStateMethods[(int)state.pouncing] += PouncingEnter;
 		stateMethods[(int)state.pouncing] += Pouncing;
 
 		enterStateMethods[(int)state.draggingOffVictim] += DraggingOffVictimEnter;

@@ -90,6 +90,8 @@ public class YesNoDialogue : MonoBehaviour
     public void AskQuestion(string question, Action yesMethod, Action noMethod, int time)
     {
         RFR_MessageBoxManager.Instance.DrawMessage(question, MessagePosition.atLeftEdge);
+        // An earlier question's countdown must not answer this one.
+        StopCountdown();
         // The countdown only starts for a positive time. Without one, the dialog waits for a
         // press.
         if (time > 0)
