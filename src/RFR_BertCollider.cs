@@ -13,8 +13,8 @@ public class RFR_BertCollider : MonoBehaviour
     void Start()
 	{
 		// Stops this collider from colliding with the other colliders on its own character.
-		Collider[] boloc = transform.root.GetComponentsInChildren<Collider>();
-		foreach(Collider c in boloc)
+		Collider[] characterColliders = transform.root.GetComponentsInChildren<Collider>();
+		foreach(Collider c in characterColliders)
 		{
 			if(c != collider)
 				Physics.IgnoreCollision(collider, c);

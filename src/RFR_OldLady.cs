@@ -271,22 +271,22 @@ public class RFR_OldLady : MonoBehaviour {
 	void OnSquashed (Transform enemyTransform, float squashStrength) {
 		Vector3 forward = enemyTransform.rotation * Vector3.forward;
 		// These are forward turned 90 degrees either way in the ground plane.
-		Vector3 right = new Vector3(-forward.z, forward.y, forward.x);
-		Vector3 left = new Vector3(forward.z, forward.y, -forward.x);
+		Vector3 left = new Vector3(-forward.z, forward.y, forward.x);
+		Vector3 right = new Vector3(forward.z, forward.y, -forward.x);
 		
 		Vector3 shoveDirection = Vector3.Normalize(transform.position - enemyTransform.position);
-		float shoveFactorRight = Vector3.Dot(shoveDirection, right);
 		float shoveFactorLeft = Vector3.Dot(shoveDirection, left);
+		float shoveFactorRight = Vector3.Dot(shoveDirection, right);
 
 		Vector3 shovedDirection;
-		if (shoveFactorRight > shoveFactorLeft) { 
-			shovedDirection = right;
-		}
-		else { 
+		if (shoveFactorLeft > shoveFactorRight) { 
 			shovedDirection = left;
 		}
+		else { 
+			shovedDirection = right;
+		}
 		// The fall direction points away from the squasher, bent 45 degrees toward the side she is
-		// already on. If she is dead ahead, the factors tie and left is chosen.
+		// already on. If she is dead ahead, the factors tie and right is chosen.
 		_shoveDirection = Vector3.RotateTowards(shoveDirection, shovedDirection, shoveBiasAmount*Mathf.Deg2Rad, Mathf.Infinity);
 
 		// The squash strength becomes her initial sliding speed.

@@ -37,10 +37,10 @@ public class TutorialScreen : MonoBehaviour
 
 		// Centres the image. With the 600x600 example the inset starts at x 200, y 0. The
 		// divisions are integer, so odd sizes round down.
-		int finalWidth = Mathf.RoundToInt(Screen.width / 2 - newWidth /2 );
-		int finalHeight = Mathf.RoundToInt(Screen.height / 2 - newHeight /2);
+		int insetX = Mathf.RoundToInt(Screen.width / 2 - newWidth /2 );
+		int insetY = Mathf.RoundToInt(Screen.height / 2 - newHeight /2);
 
-		guiTexture.pixelInset = new Rect(finalWidth,finalHeight,newWidth,newHeight);
+		guiTexture.pixelInset = new Rect(insetX,insetY,newWidth,newHeight);
 	}
 
 	void Start () 

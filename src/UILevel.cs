@@ -70,8 +70,8 @@ public class UILevel
 					// Columns are spaced evenly across the screen. At 1024 wide with 4 columns,
 					// 1024/5 = 204, giving 204, 408, 612 and 816. Mathfx.Lerp then moves each
 					// toward the centre by columnCentreBias.
-					int columnY = Mathf.RoundToInt((Screen.width/(numberOfColumns+1))*(j+1));	
-					columnY = Mathf.RoundToInt(Mathfx.Lerp(columnY, 0.5f*Screen.width, columnCentreBias));
+					int columnX = Mathf.RoundToInt((Screen.width/(numberOfColumns+1))*(j+1));	
+					columnX = Mathf.RoundToInt(Mathfx.Lerp(columnX, 0.5f*Screen.width, columnCentreBias));
 					
 					int rowY = Mathf.RoundToInt((Screen.height/(numberOfRows+1))*(i+1));
 					rowY = Mathf.RoundToInt(Mathfx.Lerp(rowY, 0.5f*Screen.height, rowCentreBias));
@@ -81,11 +81,11 @@ public class UILevel
 					
 					// Create level button
 					uiLevelButtons[counter] = new UILevelButton();
-					uiLevelButtons[counter].Initialise(uiLevelSelect, counter, id, columnY, rowY);
+					uiLevelButtons[counter].Initialise(uiLevelSelect, counter, id, columnX, rowY);
 					
 					// Create turbo button
 					uiLevelTurboButtons[counter] = new UILevelTurboButton();
-					uiLevelTurboButtons[counter].Initialise(uiLevelSelect, counter, id, columnY, rowY);
+					uiLevelTurboButtons[counter].Initialise(uiLevelSelect, counter, id, columnX, rowY);
 					
 					counter++;
 				}
