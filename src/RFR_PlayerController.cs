@@ -1002,7 +1002,7 @@ public class RFR_PlayerController : MonoBehaviour
 			}
 			// The push turns the away-from-enemy direction by up to 45° toward whichever side of
 			// the enemy Bert is on.
-			_shoveDirection = Vector3.RotateTowards(normalInBertTigerSpace,shoveDirection,Mathf.PI*.25f,float.PositiveInfinity);
+			_shoveDirection = Vector3.RotateTowards(normalInBertTigerSpace,shoveDirection,shoveBiasAmount*Mathf.Deg2Rad,float.PositiveInfinity);
 
 			// Once Bert has fallen, any shove sends him back to falling over instead of a short
 			// stagger.

@@ -20,7 +20,7 @@ public class RFR_StopWatch : MonoBehaviour {
 	void Awake () {
 		timerText = new UIText ("Hobo_24", "Hobo_24_0.png");
 		// Integer division places the text at three quarters of the width: 1023 px gives 765.
-		timerTextInstance = timerText.addTextInstance ("00:00:00", (float)(Screen.width / 4 * 3), 10.0f);
+		timerTextInstance = timerText.addTextInstance ("00:00:00", Screen.width / 4 * 3, 10.0f);
 	}
 	
 	public void Go () {

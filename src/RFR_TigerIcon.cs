@@ -159,15 +159,15 @@ public class RFR_TigerIcon : MonoBehaviour
 
         sprite.localPosition = new Vector3(x, -y, 0.0f);
         
-        y -= (float)TextYPixelOffset * uiScale;
-        x += (float)textPixelOffset * uiScale;
+        y -= TextYPixelOffset * uiScale;
+        x += textPixelOffset * uiScale;
 
         // Both characters of the "ft" text are placed separately, with the digits laid out to
         // their left.
-        textInstance                            .textSpriteAtIndex(0).localPosition = new Vector3(x+(float)fPixelOffset*uiScale, -y, 0.0f);
-        textInstance                            .textSpriteAtIndex(1).localPosition = new Vector3(x+(float)characterPixelOffset*uiScale, -y, 0.0f);
-        iconTexts[leftDigit].leftCharacter      .textSpriteAtIndex(0).localPosition = new Vector3(x-(float)characterPixelOffset*uiScale*2.0f, -y, 0.0f);
-        iconTexts[rightDigit].rightCharacter    .textSpriteAtIndex(0).localPosition = new Vector3(x-(float)characterPixelOffset*uiScale, -y, 0.0f);
+        textInstance                            .textSpriteAtIndex(0).localPosition = new Vector3(x+fPixelOffset*uiScale, -y, 0.0f);
+        textInstance                            .textSpriteAtIndex(1).localPosition = new Vector3(x+characterPixelOffset*uiScale, -y, 0.0f);
+        iconTexts[leftDigit].leftCharacter      .textSpriteAtIndex(0).localPosition = new Vector3(x-characterPixelOffset*uiScale*2.0f, -y, 0.0f);
+        iconTexts[rightDigit].rightCharacter    .textSpriteAtIndex(0).localPosition = new Vector3(x-characterPixelOffset*uiScale, -y, 0.0f);
     }
 
     void OnBecameVisible()

@@ -16,7 +16,7 @@ public abstract class UIObject
 		public Action<float> apply;
 	}
 
-	const int PositionTween = 0, ColorTween = 1, ScaleTween = 2;
+	protected const int PositionTween = 0, ColorTween = 1, ScaleTween = 2;
 	Tween[] _tweens = new Tween[3];
 
 	public abstract Vector3 localPosition { get; set; }
@@ -83,7 +83,7 @@ public class UISprite : UIObject
 	public string spriteName;
 
 	Vector3 _localPosition;
-	Vector3 _localScale = new Vector3(1f, 1f, 1f);
+	Vector3 _localScale = Vector3.one;
 	Color _color = Color.white;
 	bool _hidden;
 	float _width = 64f;
@@ -124,7 +124,7 @@ public class UISprite : UIObject
 	public void scaleTo(float duration, Vector3 target, Func<float, float> ease)
 	{
 		Vector3 from = localScale;
-		startTween(2, duration, ease, t => localScale = t >= 1f ? target : from + (target - from) * t);
+		startTween(ScaleTween, duration, ease, t => localScale = t >= 1f ? target : from + (target - from) * t);
 	}
 
 	/// <summary>Removes the sprite from its toolkit.</summary>
