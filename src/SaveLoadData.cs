@@ -40,8 +40,7 @@ public static class SaveLoadData
 		{
 			using (FileStream stream = File.OpenRead(FilePath))
 			{
-				GameSaveData data = Serializer().ReadObject(stream) as GameSaveData;
-				return data ?? new GameSaveData();
+				return Serializer().ReadObject(stream) as GameSaveData ?? new GameSaveData();
 			}
 		}
 		catch (Exception)

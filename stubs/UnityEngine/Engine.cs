@@ -243,8 +243,7 @@ namespace UnityEngine
 				return false;
 			try
 			{
-				object r = m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg });
-				if (r is IEnumerator e)
+				if (m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg }) is IEnumerator e)
 					StartCoroutine(mb, e, null);
 			}
 			catch (TargetInvocationException e) { Report(e.InnerException); }
