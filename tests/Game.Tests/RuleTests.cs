@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 using State = RFR_PlayerController.state;
 
-// Tests of the rules the game's jobs rest on, one class per area.
+// Tests of the rules the play tests rest on, one class per area.
 
 // Moves the rule tests share.
 static class Rules

@@ -5,9 +5,9 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// One test a job of DESIGN.md, played as a person plays: typed host commands (taps, presses, swipes,
-// waits) from the cover on, with the save written first where a job needs progress.
-public class JobTests : World
+// Each part of the game played as a person plays: typed host commands (taps, presses, swipes,
+// waits) from the cover on, with the save written first where a test needs progress.
+public class PlayTests : World
 {
 	// ------------------------------------------------------------------ helpers
 
@@ -133,7 +133,7 @@ public class JobTests : World
 	// ------------------------------------------------------------------ front end
 
 	[Fact]
-	public void Job01_Start()
+	public void GameStart()
 	{
 		Save(data => data.isEasyModeOn = true);
 		Boot();
@@ -146,7 +146,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job02_Title()
+	public void Title()
 	{
 		Boot();
 		Do("wait 2");
@@ -164,7 +164,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job03_Options()
+	public void Options()
 	{
 		MainMenu();
 		Do("press Button_Options.png", "wait 1", "press Checkbox_Frame.png", "press Button_Audio.png", "press Button_Music.png", "wait 0.5");
@@ -184,7 +184,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job04_GraphicsQuality()
+	public void GraphicsQuality()
 	{
 		MainMenu();
 		IOSPostEffects effects = Find<IOSPostEffects>();
@@ -210,7 +210,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job05_Comics()
+	public void Comics()
 	{
 		Save(data => { for (int i = 0; i < 3; i++) { data.levelDatas[i].medal = Medal.gold; data.levelDatas[i].isCompletedInTurboMode = true; } data.isThinEndingUnlocked = true; });
 		MainMenu();
@@ -234,7 +234,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job06_Credits()
+	public void Credits()
 	{
 		MainMenu();
 		Do("press Button_Credits.png", "wait 2");
@@ -250,7 +250,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job07_Play()
+	public void Play()
 	{
 		MainMenu();
 		Do("press Button_Play.png", "wait 1");
@@ -271,7 +271,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job08_LevelSelect()
+	public void LevelSelect()
 	{
 		Save(data => { data.levelDatas[0].medal = Medal.gold; data.levelDatas[1].medal = Medal.silver; data.levelDatas[2].medal = Medal.none; });
 		MainMenu();
@@ -304,7 +304,7 @@ public class JobTests : World
 	// ------------------------------------------------------------------ levels
 
 	[Fact]
-	public void Job09_LevelStart()
+	public void LevelStart()
 	{
 		MainMenu();
 		Do("press Button_Play.png", "wait 1");
@@ -325,7 +325,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job10_Running()
+	public void Running()
 	{
 		StartLevel(1);
 		RFR_Tiger tiger = RFR_GameLevel.instance.Tiger;
@@ -346,7 +346,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job11_FoodAndCombos()
+	public void FoodAndCombos()
 	{
 		// Greed: steer onto each food in turn; three in a row make the devil combo.
 		StartFirstLevel();
@@ -386,7 +386,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job12_Moves()
+	public void Moves()
 	{
 		StartLevel(1);
 		RFR_Crowd crowd = Find<RFR_Crowd>();
@@ -419,7 +419,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job13_PauseMenu()
+	public void PauseMenu()
 	{
 		StartLevel(1);
 		Mash(1);
@@ -448,7 +448,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job14_Finish()
+	public void ChapterFinish()
 	{
 		// The last level of chapter 1: winning it completes the chapter.
 		StartLevel(11);
@@ -472,7 +472,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job15_TurboFinish()
+	public void TurboFinish()
 	{
 		StartLevel(2, true, data => { data.levelDatas[0].isCompletedInTurboMode = true; data.levelDatas[1].isCompletedInTurboMode = true; data.levelDatas[2].medal = Medal.bronze; });
 		MashToFinish();
@@ -488,7 +488,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job16_Lose()
+	public void Lose()
 	{
 		StartLevel(1);
 		RFR_Tiger tiger = RFR_GameLevel.instance.Tiger;
@@ -511,7 +511,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job17_SaveSurvivesRestart()
+	public void SaveSurvivesRestart()
 	{
 		StartLevel(1);
 		MashToFinish();
@@ -528,7 +528,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job18_Endings()
+	public void Endings()
 	{
 		// Eight levels with weight gained make the fat ending; none make the thin one.
 		foreach (bool fat in new[] { false, true })
@@ -545,7 +545,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job19_InLevelMessages()
+	public void InLevelMessages()
 	{
 		StartLevel(1);
 		Mash(1.5f, PastFood);
@@ -568,7 +568,7 @@ public class JobTests : World
 	}
 
 	[Fact]
-	public void Job20_StopWatch()
+	public void StopWatch()
 	{
 		StartLevel(1);
 		UITextInstance watch = StopwatchText();
